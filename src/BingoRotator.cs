@@ -101,6 +101,7 @@ public class BingoRotator : MonoBehaviour
         _isRunning = true;
         _remainTime = _delayDuration;
         _currentMaxVisibleCharacters = 0;
+        _text.maxVisibleCharacters = 0;
         _isEffectFinished = false;
         _inputEnabled = false;
     }

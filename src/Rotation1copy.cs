@@ -93,6 +93,7 @@ public class Rotation1copy : MonoBehaviour
         _isRunning = true;
         _remainTime = _delayDuration;
         _currentMaxVisibleCharacters = 0;
+        _text.maxVisibleCharacters = 0;
         _isEffectFinished = false;
         _inputEnabled = false;
     }

@@ -19,9 +19,15 @@ public class RoundTests
 
         Scene.Play(0.5f);
         int number = ((BingoRotator)scene.Machine).DrawnNumber;
+        AssertDrawnListedAndDropped(scene, number);
+        Assert.Equal(new[] { number }, scene.MarkedCells);
+    }
+
+    // The first round's draw: the number is listed, its ball stands at the drop spot, the spin loop stopped.
+    static void AssertDrawnListedAndDropped(Scene scene, int number)
+    {
         Assert.InRange(number, 1, 75);
         Assert.Equal(number.ToString(), scene.ResultText.text);
-        Assert.Equal(new[] { number }, scene.MarkedCells);
         Assert.Equal(number + "(Clone)", scene.NewestBall.name);
         Assert.Equal(new Vector3(0, 5, 2), scene.NewestBall.transform.position);
         Assert.False(scene.Audio.isPlaying);
@@ -123,11 +129,6 @@ public class RoundTests
         Player.Frame(Scene.FrameTime);
         scene.Click();
         Scene.Play(1.5f);
-        int number = ((Rotation1copy)scene.Machine).DrawnNumber;
-        Assert.InRange(number, 1, 75);
-        Assert.Equal(number.ToString(), scene.ResultText.text);
-        Assert.Equal(number + "(Clone)", scene.NewestBall.name);
-        Assert.Equal(new Vector3(0, 5, 2), scene.NewestBall.transform.position);
-        Assert.False(scene.Audio.isPlaying);
+        AssertDrawnListedAndDropped(scene, ((Rotation1copy)scene.Machine).DrawnNumber);
     }
 }
